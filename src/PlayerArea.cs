@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayerArea : MonoBehaviour {
+
+	void OnTriggerEnter (Collider collider) {
+	}
+}
