@@ -11,6 +11,8 @@ public class GameplayManager : MonoBehaviour
 	public GameObject enemiesRoot;
 	public UniversalVRViewer uv;
 	public GameObject playerCam;
+	// The camera the player looks through; monsters attack once it faces them.
+	public Camera KasperCamera;
 	public GameObject adDarkness;
 	public InGameUIManager uiManager;
 
@@ -116,6 +118,7 @@ public class GameplayManager : MonoBehaviour
 		{
 			if (CxApi.VR.IsVREnabled())
 				CheckVrInput();
+			CheckEditorInput();
 		}
 		if (blockHorizontalRotation)
 		{
@@ -185,6 +188,7 @@ public class GameplayManager : MonoBehaviour
 
 	void StartGameplay()
 	{
+		StartCoroutine(RegenerateHealth());
 		SpawnEnemy ();
 	}
 

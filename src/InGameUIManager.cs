@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using CoreX;
-using CoreX.RW;
 using UnityEngine;
 using UnityEngine.UI;
-using Rewired;
-using CoreX.Misc;
 
 public class InGameUIManager : MonoBehaviour
 {

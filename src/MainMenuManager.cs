@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using CoreX;
-using UnityEngine.EventSystems;
 using System.Collections;
-using UnityEngine.Analytics;
 
 public class MainMenuManager : MonoBehaviour {
 
