@@ -28,13 +28,11 @@ namespace CoreX
 			public static void CacheAd() { cached = true; }
 			public static bool HasAd() { return cached; }
 
-			/// <summary>The interstitial opens and closes at once.</summary>
+			/// <summary>The interstitial opens and closes at once, so Ads.isAdInterstitialActive stays false.</summary>
 			public static void ShowAd(bool interstitial)
 			{
-				CoreX.Ads.isAdInterstitialActive = true;
 				Engine.Print("ad shown");
 				cached = false;
-				CoreX.Ads.isAdInterstitialActive = false;
 			}
 
 			public static void IssueAdCooldown() { cooldownEnd = Time.time + cooldownSeconds; }

@@ -115,7 +115,7 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	public enum KeyCode { None, Escape, Space, LeftShift, F1 }
+	public enum KeyCode { Escape, Space, LeftShift, F1 }
 
 	public class Gyroscope
 	{

@@ -55,7 +55,7 @@ namespace UnityEngine
 			HashSet<GameObject> before = tree.Where(o => o.activeInHierarchy).ToHashSet();
 			active = value;
 			foreach (GameObject o in tree)
-				if (before.Contains(o) != o.activeInHierarchy)
+				if (before.Contains(o) != o.activeInHierarchy && !Engine.loading)
 					foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList())
 						if (value) Engine.Activate(b); else Engine.Deactivate(b);
 		}
