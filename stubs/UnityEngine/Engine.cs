@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static bool quit;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static bool loading;
 		internal static int frame;
@@ -74,7 +74,7 @@ namespace UnityEngine
 			while (fixedTime >= Time.fixedDeltaTime - 0.0001f)
 			{
 				fixedTime -= Time.fixedDeltaTime;
-				foreach (Rigidbody body in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody>().ToList()) body.Simulate();
+				foreach (Rigidbody body in Components<Rigidbody>()) body.Simulate();
 				Resume(c => c.wait is WaitForFixedUpdate && c.lastFrame < frame);
 			}
 			List<MonoBehaviour> behaviours = Live<MonoBehaviour>();
@@ -87,11 +87,7 @@ namespace UnityEngine
 			Resume(c => c.lastFrame < frame && c.Ready());
 			foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.started) Send(b, "LateUpdate");
 			Resume(c => c.wait is WaitForEndOfFrame);
-			foreach (Object o in destroyQueue.ToList())
-			{
-				if (o is GameObject go) DestroyNow(go);
-				else if (o is Component c) { if (c is MonoBehaviour b) Deactivate(b, true); c.gameObject.components.Remove(c); c.destroyed = true; }
-			}
+			foreach (GameObject o in destroyQueue.ToList()) DestroyNow(o);
 			destroyQueue.Clear();
 			Input.EndFrame();
 			if (pendingScene != null)
@@ -104,10 +100,13 @@ namespace UnityEngine
 
 		static bool IsLive(Behaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
 
-		internal static List<T> Live<T>() where T : Behaviour
+		/// <summary>The components of type T on active objects, in creation order.</summary>
+		internal static List<T> Components<T>() where T : Component
 		{
-			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().Where(b => b.enabled).ToList();
+			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
 		}
+
+		internal static List<T> Live<T>() where T : Behaviour { return Components<T>().Where(b => b.enabled).ToList(); }
 
 		static void Resume(Func<Coroutine, bool> ready)
 		{

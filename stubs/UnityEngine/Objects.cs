@@ -14,19 +14,13 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object obj) { return obj is not null && !obj.destroyed; }
 
-		public static void Destroy(Object obj) { Engine.destroyQueue.Add(obj); }
+		/// <summary>Objects (the game destroys only whole objects) go at the end of the frame.</summary>
+		public static void Destroy(Object obj) { Engine.destroyQueue.Add((GameObject)obj); }
 
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			Transform t = obj is GameObject go ? go.transform : ((Component)obj).transform;
-			while (t.parent != null) t = t.parent;
-			t.gameObject.keepOnLoad = true;
-		}
+		/// <summary>The object (a root, as the game passes) and all below it stay when another scene loads.</summary>
+		public static void DontDestroyOnLoad(Object obj) { ((GameObject)obj).keepOnLoad = true; }
 
-		public static T FindObjectOfType<T>() where T : Component
-		{
-			return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
-		}
+		public static T FindObjectOfType<T>() where T : Component { return Engine.Components<T>().FirstOrDefault(); }
 	}
 
 	public class GameObject : Object
