@@ -54,7 +54,7 @@ public static class Host
 
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
-	public static void Wait(float seconds)
+	static void Wait(float seconds)
 	{
 		for (int i = Mathf.RoundToInt(seconds / Engine.frameTime); i > 0 && !Engine.quit; i--)
 			Engine.Step();

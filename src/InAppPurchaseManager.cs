@@ -20,7 +20,6 @@ public class InAppPurchaseManager : MonoBehaviour, IStoreListener
 			return;
 		}
 		instance = this;
-		products = null;
 		DontDestroyOnLoad (gameObject);
 		Store.Initialize (this, productIDs);
 	}

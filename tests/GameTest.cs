@@ -39,13 +39,17 @@ public abstract class GameTest : IDisposable
 
 	protected static bool Shown(string name) { return Host.Find(name) && Host.Find(name).activeInHierarchy; }
 
-	/// <summary>Runs frames until the output holds the text, at most the given game time.</summary>
-	protected void WaitFor(string text, float seconds = 30)
+	/// <summary>Runs frames, each after the given action, until the output holds the text, at most the given game time; returns what was printed meanwhile.</summary>
+	protected string WaitFor(string text, float seconds = 30, Action eachFrame = null)
 	{
 		int start = output.ToString().Length;
 		for (float t = 0; t < seconds && output.ToString().IndexOf(text, start) < 0; t += Engine.frameTime)
+		{
+			if (eachFrame != null) eachFrame();
 			Engine.Step();
+		}
 		Assert.Contains(text, output.ToString().Substring(start));
+		return output.ToString().Substring(start);
 	}
 
 	/// <summary>Past the menu and the mode select into a game in normal mode.</summary>
@@ -66,14 +70,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>Keeps facing the monsters' side until the attack hint shows, then, if asked, dodges it with the keys; returns whether it was low.</summary>
 	protected bool Attack(bool dodge)
 	{
-		int start = output.ToString().Length;
-		for (float t = 0; t < 30 && output.ToString().IndexOf("Hint", start) < 0; t += Engine.frameTime)
-		{
-			FaceMonster();
-			Engine.Step();
-		}
-		Assert.Contains("Hint", output.ToString().Substring(start));
-		bool low = output.ToString().IndexOf("LowHint", start) >= 0;
+		bool low = WaitFor("Hint", 30, FaceMonster).Contains("LowHint");
 		if (dodge) Run(low ? "key Space" : "key LeftShift");
 		return low;
 	}
