@@ -275,9 +275,7 @@ public class GameplayManager : MonoBehaviour
 		else
 			downFramesTime = 0;
 
-		// Reads the acceleration a second time; on LOW_END each call advances the gravity filter
-		// again within the same frame.
-		if (GetAccelerationVector().y < jumpSensitivity)
+		if (currentAccleration.y < jumpSensitivity)
 		{
 			upFramesTime += Time.deltaTime;
 			if (upFramesTime > 0.09f)

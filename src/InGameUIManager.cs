@@ -315,6 +315,9 @@ public class InGameUIManager : MonoBehaviour
 
 	public void LeaveVR()
 	{
+		// A second Back while the warning shows does nothing; the switch is already under way.
+		if (vrWarning.activeSelf || vrAndAdWarning.activeSelf)
+			return;
 		// The gaze crosshair is hidden first so it cannot pick anything during the delayed scene
 		// switch.
 		Camera.main.GetComponentInChildren<GazeCrosshair>().gameObject.SetActive(false);
