@@ -246,7 +246,7 @@ public class GameplayManager : MonoBehaviour
 	IEnumerator PlayLightingSound()
 	{
 		int waitTime = Random.Range (0, 10);
-		lightingsAudio.pitch = Random.Range (crouchSensitivityHighEnd, 1.6f);
+		lightingsAudio.pitch = Random.Range (0.4f, 1.6f);
 		// Play's argument is a delay in audio samples, not seconds, so 0 to 9 samples gives almost
 		// no delay.
 		lightingsAudio.Play ((ulong) waitTime);
@@ -539,7 +539,7 @@ public class GameplayManager : MonoBehaviour
 	IEnumerator GameOver()
 	{
 		gameObject.GetComponent<AudioSource> ().Play ();
-		if (enemies [currentEnemyIndex].gameObject.GetComponent<MonsterController> ().monsterID == "dogMonster")
+		if (enemies [currentEnemyIndex].gameObject.GetComponent<MonsterController> ().monsterID == ApplicationModel.dogMonsterID)
 			enemies [currentEnemyIndex].gameObject.SetActive (false);	
 		uiManager.OnGameOver ();
 		if (!CxApi.VR.IsVREnabled())
@@ -593,7 +593,7 @@ public class GameplayManager : MonoBehaviour
 		playerCam.transform.SetParent (cubeZonePosition, false);
 		playerCam.transform.position = cubeZonePosition.position;
 		if (!CxApi.VR.IsVREnabled())
-			uv.gameObject.transform.transform.rotation = Quaternion.Euler( new Vector3( 0,0,0)); 
+			uv.gameObject.transform.rotation = Quaternion.Euler( new Vector3( 0,0,0)); 
 		else
 		{
 			if (CxApi.Settings.HasBuildFlag ("LOW_END"))
