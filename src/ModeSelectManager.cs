@@ -39,7 +39,6 @@ public class ModeSelectManager : MonoBehaviour {
 		AudioListener.pause = false;
 
         if (!CxApi.VR.IsVREnabled()) {
-            float yMod = 240 * (ratio16x9 - Camera.main.aspect)/(ratio16x9 - ratio4x3);
 			backButton.SetActive (true);
         }
         AccelFallBackCamera rotationScript = FindObjectOfType<AccelFallBackCamera>();

@@ -183,7 +183,6 @@ public class MonsterController : MonoBehaviour {
 
     IEnumerator MoveFromTo(Transform objectToMove, Vector3 a, Vector3 b, float stepValue, bool speedBased = false)
     {
-        float t1 = Time.time;
         float step;
         if (speedBased) {
             step = (stepValue / (a - b).magnitude) * Time.fixedDeltaTime;

@@ -31,7 +31,7 @@ public class SwipeDetect : MonoBehaviour {
     {
         if (Input.touchCount > 0) {
             Touch touch = UnityEngine.Input.GetTouch(0);
-            switch ((TouchPhase)touch.phase) {
+            switch (touch.phase) {
                 case TouchPhase.Began: {
                         lastSwipe = SwipeDirection.None;
                         startPos = touch.position;
