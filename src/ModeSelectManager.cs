@@ -27,10 +27,6 @@ public class ModeSelectManager : MonoBehaviour {
 
 	bool blockHorizontalRotation;
 
-	//AspectRatio adj
-	const float ratio4x3 = 1.3333334f;
-	const float ratio16x9 = 1.7777778f;
-
 	void Start () {
 		CxApi.Ads.PrepareExperienceAd (PrepareExperienceAdMode.VR);
 		CxApi.Ads.PrepareExperienceAd (PrepareExperienceAdMode.Normal);
